@@ -175,7 +175,8 @@ namespace Android.Content
     public class Context
     {
         public const string NotificationService = "notification", ConnectivityService = "connectivity", WifiService = "wifi", AlarmService = "alarm";
-        public string PackageName => (string)XElement.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml")).Attribute("package");
+        static readonly string package = (string)XElement.Load(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml")).Attribute("package");
+        public string PackageName => package;
         public Context ApplicationContext => Device.App;
         public AssetManager Assets = new();
         public void StartActivity(Intent intent) => Device.Start(intent);
