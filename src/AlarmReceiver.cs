@@ -38,11 +38,18 @@ namespace torvotec
             // العنوان القديم
             title = sql.GetAlarms().Result.SingleOrDefault(id => id.Pos == nid).Title;
             sectiontitle = intent.GetStringExtra("sectiontitle");
-            newtitle = GetFirstTitle(link);
-            articlelink = GetFirstLink(link);
+            try
+            {
+                newtitle = GetFirstTitle(link);
+                articlelink = GetFirstLink(link);
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
-            // An empty title means no Wi-Fi, so nothing is stored or shown; an equal title means
-            // the section has no new topic.
+            // An empty title means no Wi-Fi or no topic, so nothing is stored or shown; an equal
+            // title means the section has no new topic.
             if (newtitle == "" || newtitle == title)
                 return;
 
@@ -88,9 +95,6 @@ namespace torvotec
         }
         protected override void Dispose(bool disposing)
         {
-            if (nMngr != null)
-                nMngr.Cancel(nid);
-
             base.Dispose(disposing);
         }
 
@@ -102,12 +106,12 @@ namespace torvotec
             {
 
                 // GetFirstTitle and GetFirstLink each load the feed, so one check downloads it
-                // twice; a feed with no item throws at FirstOrDefault().Element.
+                // twice; a feed with no item gives an empty title.
                 XDocument xDoc = XDocument.Load(link);
                 var items = from feed in xDoc.Descendants("item")
                             select feed;
 
-                var titleitem = items.FirstOrDefault().Element("title").Value;
+                var titleitem = items.FirstOrDefault()?.Element("title").Value ?? "";
 
                 return titleitem;
             }
@@ -140,7 +144,7 @@ namespace torvotec
                 var items = from feed in xDoc.Descendants("item")
                             select feed;
 
-                var linkitem = items.FirstOrDefault().Element("link").Value;
+                var linkitem = items.FirstOrDefault()?.Element("link").Value;
 
                 return linkitem;
             }

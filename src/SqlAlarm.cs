@@ -56,7 +56,7 @@ namespace torvotec
         }
         public void UpdateAlarm(AlarmItem alrm)
         {
-            db.UpdateAsync(alrm);
+            db.UpdateAsync(alrm).Wait();
         }
         public void DeleteAlarm(AlarmItem alrm)
         {
