@@ -93,10 +93,6 @@ namespace torvotec
 
 
         }
-        protected override void Dispose(bool disposing)
-        {
-            base.Dispose(disposing);
-        }
 
 
         // معالج يكتب أول عنوان في الرابط المحدد

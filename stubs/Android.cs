@@ -225,7 +225,6 @@ namespace Android.Content
     public abstract class BroadcastReceiver
     {
         public abstract void OnReceive(Context context, Intent intent);
-        protected virtual void Dispose(bool disposing) { }
     }
 }
 
