@@ -36,7 +36,7 @@ namespace torvotec
             string link = intent.GetStringExtra("link");
 
             // العنوان القديم
-            title = sql.GetAlarms().Result.SingleOrDefault(id => id.Pos == nid).Title;
+            title = sql.GetAlarms().Result.SingleOrDefault(a => a.Pos == nid).Title;
             sectiontitle = intent.GetStringExtra("sectiontitle");
             try
             {
@@ -65,18 +65,18 @@ namespace torvotec
 
 
             // تعديل العنوان في الداتا الخاصة بالإشعار
-            var x = sql.GetAlarms().Result.SingleOrDefault(id => id.Pos == nid);
+            var alarm = sql.GetAlarms().Result.SingleOrDefault(a => a.Pos == nid);
 
             // Storing the new title before notifying means the same topic is not announced again
             // on the next check.
-            x.Title = newtitle;
-            sql.UpdateAlarm(x);
-            string stru = "android.resource://" + context.PackageName + "/" + Resource.Raw.notisound;
+            alarm.Title = newtitle;
+            sql.UpdateAlarm(alarm);
+            string soundUri = "android.resource://" + context.PackageName + "/" + Resource.Raw.notisound;
 
-            Notification nbool = new NotificationCompat.Builder(context)
+            Notification notification = new NotificationCompat.Builder(context)
                 .SetContentTitle("موضوع جديد في قسم: " + sectiontitle)
                .SetContentText("بعنوان: " + newtitle)
-            .SetSound(Android.Net.Uri.Parse(stru))
+            .SetSound(Android.Net.Uri.Parse(soundUri))
                .SetSmallIcon(Resource.Mipmap.Icon)
                .SetContentIntent(pi)
                .SetAutoCancel(true)
@@ -88,7 +88,7 @@ namespace torvotec
             nMngr = context.GetSystemService(Context.NotificationService) as NotificationManager;
 
             // Post the Notification:
-            nMngr.Notify(nid, nbool);
+            nMngr.Notify(nid, notification);
 
 
 
