@@ -104,12 +104,7 @@ namespace torvotec
                 // GetFirstTitle and GetFirstLink each load the feed, so one check downloads it
                 // twice; a feed with no item gives an empty title.
                 XDocument xDoc = XDocument.Load(link);
-                var items = from feed in xDoc.Descendants("item")
-                            select feed;
-
-                var titleitem = items.FirstOrDefault()?.Element("title").Value ?? "";
-
-                return titleitem;
+                return xDoc.Descendants("item").FirstOrDefault()?.Element("title").Value ?? "";
             }
             return "";
         }
@@ -137,12 +132,7 @@ namespace torvotec
             {
 
                 XDocument xDoc = XDocument.Load(link);
-                var items = from feed in xDoc.Descendants("item")
-                            select feed;
-
-                var linkitem = items.FirstOrDefault()?.Element("link").Value;
-
-                return linkitem;
+                return xDoc.Descendants("item").FirstOrDefault()?.Element("link").Value;
             }
             return "";
 

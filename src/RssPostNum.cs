@@ -23,9 +23,7 @@ namespace torvotec
         public static int GetPostCount(Context cx)
         {
             var prefs = cx.GetSharedPreferences("splash", FileCreationMode.Private);
-            var intValue = prefs.GetInt("num", 0);
-
-            return intValue;
+            return prefs.GetInt("num", 0);
         }
     }
 }
