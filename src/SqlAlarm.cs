@@ -10,7 +10,7 @@ namespace torvotec
    public class SqlAlarm
    {
         public const string dbname = "alarmdb.db3";
-        public string dbpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "alarmdb.db3");
+        public string dbpath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), dbname);
         public SQLiteAsyncConnection db;
         public SqlAlarm()
         {
